@@ -1,5 +1,6 @@
 namespace TimeManagerEngine {
 	using System.Collections.Generic;
+	using System.Linq;
 	using UnityEngine;
 
     /// <summary>

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using TimeManagerEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
-using Core.Utils;
 using UnityEngine.SceneManagement;
 using Cyvatix.StoreCore;
 

@@ -29,6 +29,10 @@ namespace Cyvatix.StoreCore
 
 		private void Initialize()
 		{
+			if (!StoreManager.Instance.HasRegister)
+			{
+				StoreManager.Instance.Register(new TestStore(CanConnect, CanPurchase, CanRestore, CanRequest, System.Array.ConvertAll(FakeProducts, id => new Product() { ID = id })));
+			}
 		}
 	}
 }

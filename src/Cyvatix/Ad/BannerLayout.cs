@@ -1,0 +1,8 @@
+namespace Cyvatix.Ad
+{
+    public enum BannerLayout
+    {
+        BOTTOM,
+        TOP
+    }
+}

@@ -1,0 +1,11 @@
+namespace Cyvatix.Ad
+{
+    public enum BannerSize
+    {
+        BANNER,
+        IAB_BANNER,
+        LEADERBOARD,
+        MEDIUM_RECTANGLE,
+        SMART_BANNER
+    }
+}

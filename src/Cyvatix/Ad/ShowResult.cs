@@ -1,0 +1,9 @@
+namespace Cyvatix.Ad
+{
+    public enum ShowResult
+    {
+        Success,
+        Fail,
+        Skip
+    }
+}

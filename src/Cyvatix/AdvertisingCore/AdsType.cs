@@ -1,0 +1,9 @@
+namespace Cyvatix.AdvertisingCore
+{
+    public enum AdsType
+    {
+        Banner,
+        Interstitial,
+        Video
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Cyvatix.Core
+{
+	public class TypeNotExpectedException : Exception
+	{
+		public TypeNotExpectedException(string message) : base(message)
+		{
+		}
+	}
+}

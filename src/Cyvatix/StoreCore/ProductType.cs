@@ -1,0 +1,9 @@
+namespace Cyvatix.StoreCore
+{
+	public enum ProductType
+	{
+		Consumable,
+		NonConsumable,
+		Subscription
+	}
+}

@@ -1,0 +1,9 @@
+namespace Cyvatix.StoreCore
+{
+	public enum PurchaseResult
+	{
+		Success,
+		Fail,
+		Deferred
+	}
+}

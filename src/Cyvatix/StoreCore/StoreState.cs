@@ -1,0 +1,11 @@
+namespace Cyvatix.StoreCore
+{
+	public enum StoreState
+	{
+		StandBy,
+		Connecting,
+		ProductsRequsting,
+		Purchasing,
+		Restoring
+	}
+}

@@ -1,0 +1,10 @@
+namespace Cyvatix.StoreCore
+{
+	public enum StoreType
+	{
+		GooglePlay,
+		iOSAppStore,
+		MacAppStore,
+		WindowsStore
+	}
+}
