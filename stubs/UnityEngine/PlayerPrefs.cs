@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: PlayerPrefs, kept in a plain text file in persistentDataPath
-// ("key=value" lines, both URI-escaped), read on first use and written by Save().
+// ("key=value" lines; %, =, CR and LF escaped as in URIs), read on first use and written by Save().
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -81,9 +81,15 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (var pair in Keys)
             {
-                lines.Add(Uri.EscapeDataString(pair.Key) + "=" + Uri.EscapeDataString(pair.Value));
+                lines.Add(Escape(pair.Key) + "=" + Escape(pair.Value));
             }
             File.WriteAllLines(FilePath, lines);
+        }
+
+        // Only what would break a line is escaped, so the file stays readable.
+        private static string Escape(string text)
+        {
+            return text.Replace("%", "%25").Replace("=", "%3D").Replace("\r", "%0D").Replace("\n", "%0A");
         }
     }
 }
