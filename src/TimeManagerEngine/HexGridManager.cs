@@ -64,6 +64,27 @@ namespace TimeManagerEngine {
         private List<List<HexCell>>             cells = new List<List<HexCell>>();
 
         public void BuildGrid() {
+            Vector3 vec;
+            cells.Clear();
+            for(i = 0; i < rowsCount; i++) {
+                cells.Add(new List<HexCell>());
+                for(j = 0; j < columnsCount; j++) {
+                    vec = i * rowsOffset + j * columnsOffset;
+                    vec.z = 900f;
+                    HexCell tile = Instantiate(cellPrefab) as HexCell;
+                    tile.transform.parent = this.gameObject.transform;
+                    tile.transform.position = vec;
+                    tile.row = i;
+                    tile.column = j;
+                    cells[i].Add(tile);
+                }
+            }
+            CalculateNeigbours();
+
+            vec = (rowsCount - 1) * rowsOffset + (columnsCount - 1) * columnsOffset;
+            vec /= -2f;
+            vec.z = 900f;
+            this.transform.position = vec;
         }
 
         #region neigbor cells calculation
