@@ -27,8 +27,8 @@ namespace Host
 
         public static string Execute(string line)
         {
-            string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0)
+            string[] words = line.TrimStart().Split(new[] { ' ' }, 3);
+            if (words[0].Length == 0)
             {
                 return string.Empty;
             }

@@ -28,9 +28,13 @@ namespace UnityEngine
         // Destroys everything and zeroes time, for tests.
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.All.ToArray())
+            // Again while a destroyed script's OnDestroy made new objects.
+            while (GameObject.All.Count > 0)
             {
-                Object.DestroyImmediate(go);
+                foreach (GameObject go in GameObject.All.ToArray())
+                {
+                    Object.DestroyImmediate(go);
+                }
             }
             frameCount = 0;
             coroutines.Clear();
