@@ -22,7 +22,6 @@ namespace TimeManagerEngine
 		{
 			OnStartHide();
 			gameObject.SetActive(false);
-			OnFinishHide();
 		}
 
 		protected virtual void OnStartShow()
@@ -34,10 +33,6 @@ namespace TimeManagerEngine
 		}
 
 		protected virtual void OnStartHide()
-		{
-		}
-
-		protected virtual void OnFinishHide()
 		{
 		}
 	}

@@ -35,11 +35,6 @@ namespace UnityEngine
             return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return gameObject.GetComponentInChildren<T>();
-        }
-
         // Life cycle hooks, used by MonoBehaviour.
         internal virtual void Activate()
         {

@@ -5,8 +5,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -20,11 +19,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name { get; }
-
-        public bool IsValid()
-        {
-            return m_handle != 0;
-        }
 
         public static bool operator ==(Scene a, Scene b)
         {
