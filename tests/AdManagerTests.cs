@@ -220,11 +220,4 @@ public class AdManagerTests : System.IDisposable
         settings.Videos.Add(Entry(new UnityAdsSettings.Video(), "Videos", "m_zoneId", "rewardedVideo"));
         return settings;
     }
-
-    private static T Entry<T>(T entry, string alias, string idField, string id)
-    {
-        Set(Get(entry, "m_alias"), "m_value", alias);
-        Set(entry, idField, id);
-        return entry;
-    }
 }
