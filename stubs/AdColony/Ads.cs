@@ -84,6 +84,7 @@ namespace AdColony
         {
             if (ad.Expired) return;
             ad.Expired = true;
+            Debug.LogFormat("[AdColony] interstitial {0} shown", ad.ZoneId);
             Frames.Later(() => OnClosed?.Invoke(ad));
         }
     }

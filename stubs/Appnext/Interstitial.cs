@@ -17,6 +17,7 @@ namespace appnext
 
     public class Interstitial : Ad
     {
+        private readonly string _placementID;
         private bool _loaded;
 
         public event Action<Ad> onAdLoadedDelegate;
@@ -25,6 +26,7 @@ namespace appnext
 
         public Interstitial(string placementID)
         {
+            _placementID = placementID;
         }
 
         public bool isAdLoaded()
@@ -53,6 +55,7 @@ namespace appnext
         {
             if (!_loaded) return;
             _loaded = false;
+            Debug.LogFormat("[Appnext] interstitial {0} shown", _placementID);
             Frames.Later(() => onAdClosedDelegate?.Invoke(this));
         }
     }

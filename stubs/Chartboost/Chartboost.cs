@@ -138,6 +138,7 @@ namespace ChartboostSDK
         public static void showInterstitial(CBLocation location)
         {
             if (!s_interstitials.Remove(location)) return;
+            Debug.LogFormat("[Chartboost] interstitial {0} shown", location);
             OnScreen(() => didDismissInterstitial?.Invoke(location), () => didCloseInterstitial?.Invoke(location));
         }
 
@@ -145,6 +146,7 @@ namespace ChartboostSDK
         public static void showRewardedVideo(CBLocation location)
         {
             if (!s_videos.Remove(location)) return;
+            Debug.LogFormat("[Chartboost] rewarded video {0} shown", location);
             OnScreen(() => didDismissRewardedVideo?.Invoke(location), () => didCompleteRewardedVideo?.Invoke(location, 0));
         }
 

@@ -5,6 +5,7 @@ namespace GoogleMobileAds.Api
 {
     public class InterstitialAd
     {
+        private readonly string _adUnitId;
         private bool _loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -13,6 +14,7 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId)
         {
+            _adUnitId = adUnitId;
         }
 
         public bool IsLoaded()
@@ -31,6 +33,7 @@ namespace GoogleMobileAds.Api
         {
             if (!_loaded) return;
             _loaded = false;
+            UnityEngine.Debug.LogFormat("[AdMob] interstitial {0} shown", _adUnitId);
             UnityEngine.Frames.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
     }

@@ -6,6 +6,7 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd
     {
         private static RewardBasedVideoAd s_instance;
+        private string _adUnitId;
         private bool _loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -33,6 +34,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
+            _adUnitId = adUnitId;
             MobileAds.Answer(() => { _loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); },
                 e => OnAdFailedToLoad?.Invoke(this, e));
         }
@@ -42,6 +44,7 @@ namespace GoogleMobileAds.Api
         {
             if (!_loaded) return;
             _loaded = false;
+            UnityEngine.Debug.LogFormat("[AdMob] rewarded video {0} shown", _adUnitId);
             UnityEngine.Frames.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
     }

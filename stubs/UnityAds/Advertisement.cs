@@ -52,6 +52,7 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions options)
         {
             bool ready = s_ready.Remove(placementId);
+            if (ready) Debug.LogFormat("[UnityAds] video {0} shown", placementId);
             Frames.Later(() => options.resultCallback?.Invoke(ready ? ShowResult.Finished : ShowResult.Failed));
         }
     }

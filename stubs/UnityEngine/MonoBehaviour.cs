@@ -79,10 +79,19 @@ namespace UnityEngine
             }
         }
 
+        // As in Unity, an exception a message throws is logged and the frame goes on.
         internal object Send(string message)
         {
             MethodInfo method = Find(GetType(), message);
-            return method == null ? null : method.Invoke(this, null);
+            try
+            {
+                return method == null ? null : method.Invoke(this, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogError(e.InnerException.ToString());
+                return null;
+            }
         }
 
         // The message is looked up in the class, then in its base classes, whatever its access.
