@@ -13,6 +13,7 @@ using Xunit;
 using static Host.Scenes;
 using Chartboost = ChartboostSDK.Chartboost;
 using MobileAds = GoogleMobileAds.Api.MobileAds;
+using RewardBasedVideoAd = GoogleMobileAds.Api.RewardBasedVideoAd;
 
 public class AdManagerTests : System.IDisposable
 {
@@ -91,7 +92,7 @@ public class AdManagerTests : System.IDisposable
     }
 
     [Fact]
-    public void Video_IsReadyOnceLoaded_ShowsInRegistrationOrder_ChartboostDismissIsSkip()
+    public void Video_IsReadyOnceLoaded_ShowsInRegistrationOrder_LeftBeforeItsEndIsSkip()
     {
         var wrappers = new List<IVideo>
         {
@@ -110,10 +111,15 @@ public class AdManagerTests : System.IDisposable
         AdManager.Instance.ShowVideo("Videos"); // Chartboost
         Chartboost.closeImpression(); // the player leaves Chartboost's video
         AdManager.Instance.ShowVideo("Videos"); // Unity Ads
+        Frames.Run(1); // AdMob and AdColony have loaded anew
+
+        RewardBasedVideoAd.CloseBeforeEnd = true;
+        AdManager.Instance.ShowVideo("Videos"); // AdMob, left before its end
+        AdManager.Instance.ShowVideo("Videos"); // AdColony, with its new ad
         Frames.Run(1);
 
-        Assert.Equal(new[] { "ChartboostWrapper", "AdMobWrapper", "AdColonyWrapper", "UnityAdsWrapper" }, served);
-        Assert.Equal(new[] { "Videos:Skip", "Videos:Success", "Videos:Success", "Videos:Success" }, Results());
+        Assert.Equal(new[] { "ChartboostWrapper", "AdMobWrapper", "AdColonyWrapper", "UnityAdsWrapper", "AdMobWrapper", "AdColonyWrapper" }, served);
+        Assert.Equal(new[] { "Videos:Skip", "Videos:Success", "Videos:Success", "Videos:Success", "Videos:Skip", "Videos:Success" }, Results());
     }
 
     [Fact]
@@ -147,7 +153,10 @@ public class AdManagerTests : System.IDisposable
         AdManager.Instance.ShowBanner("Banner"); // refused while the second one loads
         Frames.Run(1);
         AdManager.Instance.ShowBanner("Banner"); // refused while it is shown
+        var again = new List<ShowResult>();
+        banners[1].ShowBanner("Banner", again.Add); // asked directly, it is already on screen
         Frames.Run(1);
+        Assert.Equal(new[] { ShowResult.Success }, again);
         AdManager.Instance.HideBanner("Banner");
         AdManager.Instance.ShowBanner("Banner"); // hidden, the alias is free: the first one is tried again
         Frames.Run(1);
@@ -156,6 +165,24 @@ public class AdManagerTests : System.IDisposable
         {
             "[AdMob] banner admob-banner-2 shown: Banner at Bottom", "[AdMob] banner admob-banner-2 hidden", "[AdMob] banner admob-banner shown: Banner at Bottom"
         }, BannerViews());
+    }
+
+    [Fact]
+    public void AdMob_ShowCalledAgainBeforeTheClose_ReportsOnce()
+    {
+        var interstitial = new AdMobInterstitial("admob-map");
+        var video = new AdMobVideo("admob-videos");
+        var shown = new List<string>();
+        interstitial.Show(r => shown.Add("interstitial " + r)); // nothing loaded yet: nothing shows
+        video.Show(r => shown.Add("video " + r));
+        interstitial.Load();
+        video.Load();
+        Frames.Run(1);
+        interstitial.Show(r => shown.Add("interstitial " + r));
+        video.Show(r => shown.Add("video " + r));
+        Frames.Run(1);
+
+        Assert.Equal(new[] { "interstitial Success", "video Success" }, shown);
     }
 
     private string[] Results()

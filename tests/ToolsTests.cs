@@ -38,6 +38,12 @@ public class ToolsTests
         Assert.Equal(new[] { "job start", "job end", "done" }, log);
         Assert.False(CoroutineManager.IsCoroutineLaunched("job"));
         Assert.NotNull(CoroutineManager.LaunchCoroutine("job", Steps("next", 1)));
+
+        // A routine that ends on its first step frees its name at once.
+        CoroutineManager.LaunchCoroutine("now", Steps("now", 0), () => log.Add("now done"));
+        Assert.False(CoroutineManager.IsCoroutineLaunched("now"));
+        Assert.NotNull(CoroutineManager.LaunchCoroutine("now", Steps("now again", 0)));
+        Assert.Equal(new[] { "now start", "now end", "now done", "now again start", "now again end" }, log.GetRange(4, 5));
     }
 
     [Fact]

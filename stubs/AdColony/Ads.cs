@@ -35,8 +35,11 @@ namespace AdColony
 
         public string ZoneId { get; private set; }
 
-        // A shown ad is used up.
-        public bool Expired { get; internal set; }
+        // An ad expires after a time on the network; the stand-in's do not.
+        public bool Expired { get { return false; } }
+
+        // A shown ad is used up: showing it again does nothing.
+        internal bool Shown;
     }
 
     public static class Ads
@@ -82,8 +85,8 @@ namespace AdColony
 
         public static void ShowAd(InterstitialAd ad)
         {
-            if (ad.Expired) return;
-            ad.Expired = true;
+            if (ad.Shown) return;
+            ad.Shown = true;
             Debug.LogFormat("[AdColony] interstitial {0} shown", ad.ZoneId);
             Frames.Later(() => OnClosed?.Invoke(ad));
         }

@@ -82,9 +82,15 @@ namespace Cyvatix.Tools
 				return null;
 			}
 
+			// Имя занято до запуска: сопрограмма, завершившаяся на первом шаге, уже удалила его.
+			m_coroutineDictionary.Add(name, null);
+
 			Coroutine coroutine = StartCoroutine(Wait(name, routine, onCompleteAction));
 
-			m_coroutineDictionary.Add(name, coroutine);
+			if (m_coroutineDictionary.ContainsKey(name))
+			{
+				m_coroutineDictionary[name] = coroutine;
+			}
 
 			return coroutine;
 		}

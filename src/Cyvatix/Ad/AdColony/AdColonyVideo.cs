@@ -94,8 +94,11 @@ namespace Cyvatix.Ad.AdColony
 		{
             _showCallback = callback;
 
+            Ads.OnClosed -= OnComplete;
             Ads.OnClosed += OnComplete;
             Ads.ShowAd(_ad);
+            // A shown ad is spent, so the next Show needs a new load.
+            _ad = null;
 		}
 
         private void OnComplete(InterstitialAd ad)

@@ -68,8 +68,8 @@ namespace Cyvatix.Ad.AdMob
         }
 
         /// <summary>
-        /// A loaded banner shows at once and reports Success. Otherwise a load starts, and
-        /// OnAdLoaded calls Show again with the stored callback.
+        /// A loaded banner shows at once and reports Success, as does one already shown. Otherwise
+        /// a load starts, and OnAdLoaded calls Show again with the stored callback.
         /// </summary>
         public void Show(Action<ShowResult> callback)
         {
@@ -80,6 +80,11 @@ namespace Cyvatix.Ad.AdMob
                 _isShowed = true;
                 _banner.Show();
 
+                OnCallback(ShowResult.Success);
+            }
+            else if(_isShowed)
+            {
+                // Already on screen: nothing to load.
                 OnCallback(ShowResult.Success);
             }
             else

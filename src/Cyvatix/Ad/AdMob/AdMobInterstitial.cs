@@ -47,6 +47,9 @@ namespace Cyvatix.Ad.AdMob
         {
             _showCallback = callback;
 
+            // Detached first, so a second Show before the close does not attach them twice.
+            _ad.OnAdClosed -= OnShowed;
+            _ad.OnAdFailedToLoad -= OnShowingFailed;
             _ad.OnAdClosed += OnShowed;
             _ad.OnAdFailedToLoad += OnShowingFailed;
 

@@ -17,6 +17,8 @@ namespace Cyvatix.Ad.AdMob
         string _placement;
 
         bool _isLoading = false;
+        // Set when the video has been watched to its end; closed before that, it is a Skip.
+        bool _isRewarded = false;
 
         public AdMobVideo(string placement)
         {
@@ -59,7 +61,13 @@ namespace Cyvatix.Ad.AdMob
         public void Show(Action<ShowResult> callback)
         {
             _showCallback = callback;
+            _isRewarded = false;
+            // Detached first, so a second Show before the close does not attach them twice.
+            _ad.OnAdClosed -= OnShowed;
+            _ad.OnAdFailedToLoad -= OnShowingFailed;
+            _ad.OnAdRewarded -= OnRewarded;
             _ad.OnAdClosed += OnShowed;
+            _ad.OnAdRewarded += OnRewarded;
             // While showing, a load failure raised by the instance is reported as a failed
             // showing.
             _ad.OnAdFailedToLoad += OnShowingFailed;
@@ -82,10 +90,16 @@ namespace Cyvatix.Ad.AdMob
             _ad.OnAdFailedToLoad -= OnLoadingFailed;
         }
 
+        void OnRewarded(object sender, Reward e)
+        {
+            _isRewarded = true;
+        }
+
         void OnShowingFailed(object sender, AdFailedToLoadEventArgs e)
         {
             _ad.OnAdClosed -= OnShowed;
             _ad.OnAdFailedToLoad -= OnShowingFailed;
+            _ad.OnAdRewarded -= OnRewarded;
             Debug.LogWarningFormat("[AdMobVideo]: Ошибка показа. Ошибка: {0}. Placement: {1} ",
                 e.Message, _placement);
             OnCallbcak(ShowResult.Fail);
@@ -95,10 +109,11 @@ namespace Cyvatix.Ad.AdMob
         {
             _ad.OnAdClosed -= OnShowed;
             _ad.OnAdFailedToLoad -= OnShowingFailed;
+            _ad.OnAdRewarded -= OnRewarded;
             // The next load starts before the callback runs, so an ad can be ready for the
             // following show.
             Load();
-            OnCallbcak(ShowResult.Success);
+            OnCallbcak(_isRewarded ? ShowResult.Success : ShowResult.Skip);
         }
 
         void OnCallbcak(ShowResult result)

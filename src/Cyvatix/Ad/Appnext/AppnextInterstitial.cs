@@ -56,6 +56,8 @@ namespace Cyvatix.Ad.Appnext
         public void Show(Action<ShowResult> callback)
         {
             _showCallback = callback;
+            _ad.onAdClosedDelegate -= OnShowed;
+            _ad.onAdErrorDelegate -= OnShowingError;
             _ad.onAdClosedDelegate += OnShowed;
             // The error delegate is shared by loading and showing, and each handler detaches only
             // itself. Errors raised while showing are reported as Fail.

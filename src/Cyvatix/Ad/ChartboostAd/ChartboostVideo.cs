@@ -54,6 +54,8 @@ namespace Cyvatix.Ad.ChartboostAd
 
         public void Show(Action<ShowResult> callback)
         {
+            ChartboostSDK.Chartboost.didCompleteRewardedVideo -= OnComplete;
+            ChartboostSDK.Chartboost.didDismissRewardedVideo -= OnDissmiss;
             ChartboostSDK.Chartboost.didCompleteRewardedVideo += OnComplete;
             // A dismiss reports Skip and a completion reports Success.
             ChartboostSDK.Chartboost.didDismissRewardedVideo += OnDissmiss;

@@ -9,7 +9,7 @@ namespace Cyvatix.Ad.ChartboostAd
 	/// One Chartboost placement. SDK events are shared by all placements, so every handler filters
 	/// on its own placement.
 	/// </summary>
-	public class ChratboostInterstitial : MonoBehaviour
+	public class ChratboostInterstitial
 	{
 		private Action<ShowResult> _showCallback;
 		private CBLocation         _placement;
@@ -52,11 +52,13 @@ namespace Cyvatix.Ad.ChartboostAd
 		}
 
 		/// <summary>
-		/// The handlers added here are removed only when this placement is closed or dismissed. A
-		/// second Show replaces the stored callback.
+		/// The handlers added here are removed when this placement is closed or dismissed, and
+		/// before they are added again. A second Show replaces the stored callback.
 		/// </summary>
 		public void Show(Action<ShowResult> callback)
 		{
+			Chartboost.didCloseInterstitial        -= OnShowed;
+			Chartboost.didDismissInterstitial      -= OnDissmiss;
 			Chartboost.didCloseInterstitial        += OnShowed;
 			Chartboost.didDismissInterstitial      += OnDissmiss;
 			this._showCallback                      = callback;
