@@ -362,6 +362,23 @@ public class GameTests : IDisposable
     }
 
     [Fact]
+    public void UnlockPanel_AfterALeftVideoAndASecondShow_UnlocksOnce()
+    {
+        Map(Ann(6));
+        GoogleMobileAds.Api.RewardBasedVideoAd.CloseBeforeEnd = true;
+        Run("click UnlockVideo", "frames 2");
+        Assert.Equal(0, Player.I.levelUnlock[5]);
+
+        GoogleMobileAds.Api.RewardBasedVideoAd.CloseBeforeEnd = false;
+        Run("click UnlockClose");
+        wqSingleWindowManager.Instance.wndManager.ShowWnd("UnlockLevelsPanel");
+        Assert.Contains("UnlockVideo kNormal", Run("frames 40", "show"));
+        string logged = Logged(() => Run("click UnlockVideo", "frames 5"));
+        Assert.Single(logged.Split('\n'), l => l.StartsWith("log: Video show success"));
+        Assert.Equal(1, Player.I.levelUnlock[5]);
+    }
+
+    [Fact]
     public void UnlockPanel_ClosedLeavesTheLevelLocked()
     {
         Map(Ann(6));

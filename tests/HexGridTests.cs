@@ -145,6 +145,27 @@ public class HexGridTests
     }
 
     [Fact]
+    public void LoadedGrid_LinksItsCells_SoPaintingUpdatesTheNeighbours()
+    {
+        HexGrid grid = Grid(2, 2, "road000011", "road000110", "road000010");
+        var data = new List<LDGridCell>();
+        for (int r = 0; r < 2; r++)
+        {
+            for (int c = 0; c < 2; c++)
+            {
+                data.Add(new LDGridCell { index_i = r, index_j = c, cell_type = HexCellType.kCell_Grass });
+            }
+        }
+        grid.LoadData(data);
+
+        grid.GetCellByIndex(0, 0).SetCellType(HexCellType.kCell_Road);
+        Assert.Equal("road000011", Shown(grid.GetCellByIndex(0, 0)));
+        grid.GetCellByIndex(1, 0).SetCellType(HexCellType.kCell_Road);
+        Assert.Equal("road000110", Shown(grid.GetCellByIndex(1, 0)));
+        Assert.Equal("road000010", Shown(grid.GetCellByIndex(0, 0)));
+    }
+
+    [Fact]
     public void ClearAll_TurnsCellsToGrass_RemoveGrid_DestroysThem()
     {
         HexGrid grid = Grid(2, 2, "road000011");

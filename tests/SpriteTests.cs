@@ -80,6 +80,17 @@ public class SpriteTests
     }
 
     [Fact]
+    public void FilledSprite_ItsAddAndCreateHelpers_MakeFilledSprites()
+    {
+        GameObject go = new GameObject("bar");
+        object added = tk2dFilledSprite.AddComponent(go, tk2dSpriteCollectionData.Create("bar"), "bar");
+        Assert.Same(go.GetComponent<tk2dFilledSprite>(), added);
+
+        GameObject created = tk2dFilledSprite.CreateFromTexture(new Texture2D(64, 16) { name = "bar" }, new tk2dSpriteCollectionSize(), new Rect(0, 0, 64, 16), new Vector2(0, 0));
+        Assert.NotNull(created.GetComponent<tk2dFilledSprite>());
+    }
+
+    [Fact]
     public void BoundingBox2D_BoundsComeFromBackgroundScale()
     {
         GameObject background = new GameObject("background");

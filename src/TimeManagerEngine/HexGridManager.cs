@@ -91,7 +91,10 @@ namespace TimeManagerEngine {
         private void CalculateNeigbours() {
             for(i = 0; i < rowsCount; i++) {
                 for(j = 0; j < columnsCount; j++) {
-                    cells[i][j].CalculateNeighbourCells();
+                    // Cells that loaded data leaves out stay null.
+                    if(cells[i][j] != null) {
+                        cells[i][j].CalculateNeighbourCells();
+                    }
                 }
 			}
 		}
@@ -117,8 +120,10 @@ namespace TimeManagerEngine {
             if(cells.Count > 0) {
                 for(i = 0; i < rowsCount; i++) {
                     for(j = 0; j < columnsCount; j++) {
+                        if(cells[i][j] != null) {
                             cells[i][j].CellType = 0;
                             cells[i][j].CellTileIndex = 0;
+                        }
                     }
                 }
             }
@@ -129,6 +134,10 @@ namespace TimeManagerEngine {
                 return;
 
             Vector3 vec;
+            cells.Clear();
+            for(i = 0; i < rowsCount; i++) {
+                cells.Add(new List<HexCell>(new HexCell[columnsCount]));
+            }
             for(i = 0; i < grid_cells.Count; ++i) {
                 LDGridCell cell = grid_cells[i];
                 // World position is a skewed sum of offsets; for example, row 2, column 1 gives
@@ -142,7 +151,9 @@ namespace TimeManagerEngine {
                 tile.column = cell.index_j;
                 tile.CellType = cell.cell_type;
                 tile.CellTileIndex = cell.cell_index;
+                cells[cell.index_i][cell.index_j] = tile;
             }
+            CalculateNeigbours();
 
             // Shifts the grid so its centre cell lands at the origin, keeping z at 900 like the
             // tiles.

@@ -169,6 +169,12 @@ public class MPCbutton : MonoBehaviour
 
     void ChangeTexture()
     {
+        // Start sets the state again once both textures have loaded.
+        if (normalState == null || activeState == null)
+        {
+            return;
+        }
+
         uiItem = GetComponent<tk2dUIItem>();
 
         uiItem.enabled = true;

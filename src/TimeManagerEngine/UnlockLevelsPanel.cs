@@ -47,7 +47,7 @@ namespace TimeManagerEngine
 
         /// <summary>
         /// Polls once per second until the video ad for _videoAlias is ready, then enables the
-        /// video button; it never times out, so it runs for the life of the panel if no video ever
+        /// video button; it never times out, so it runs while the panel is shown if no video ever
         /// loads.
         /// </summary>
         IEnumerator CheckRoutine()
@@ -72,9 +72,10 @@ namespace TimeManagerEngine
                 wqLocalSingletonBehaviour<MetaMapManager>.I.OnStoreButtonsStateChanged += ChangeBuyButtonState;
                 ChangeBuyButtonState(wqLocalSingletonBehaviour<MetaMapManager>.I.IsStoreButtonsActive);
             }
-            // Resets the video button to its disabled loading look on every show; if CheckRoutine
-            // has already finished, nothing re-enables it.
+            // Resets the video button to its disabled loading look on every show, and checks again:
+            // hiding the panel stopped the last check.
             ChangeVideoButtonState(false);
+            StartCoroutine(CheckRoutine());
             base.OnStartShow();           
         }
 
@@ -135,11 +136,9 @@ namespace TimeManagerEngine
         public void OnButtonVideo_Clicked()
         {
             wqGlobalSingletonBehaviour<AudioManager>.I.gameObject.SetActive(false);
-            // The result handler is attached after ShowVideo and is never detached, so every
-            // further click adds one more subscription and a single success can run the unlock
-            // several times.
-            AdManager.Instance.ShowVideo(_videoAlias);
+            // Attached before ShowVideo, which may answer at once, and detached by the result.
             AdManager.Instance.OnVideoResult += OnVideoShowResult;
+            AdManager.Instance.ShowVideo(_videoAlias);
         }
 
         public void OnButtonBuy_Clicked()
@@ -233,6 +232,9 @@ namespace TimeManagerEngine
             {
                 return;
             }            
+            AdManager.Instance.OnVideoResult -= OnVideoShowResult;
+            // Restores the audio that OnButtonVideo_Clicked switched off before the ad started.
+            wqGlobalSingletonBehaviour<AudioManager>.I.gameObject.SetActive(true);
             if (result.Result == Cyvatix.Ad.ShowResult.Success)
             {
                 Debug.Log("Video show success");
