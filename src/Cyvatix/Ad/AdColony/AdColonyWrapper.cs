@@ -174,8 +174,7 @@ namespace Cyvatix.Ad.AdColony
             string[] result;
             if(_videos != null && _videos.Count > 0)
             {
-                var dict = _videos.Keys;
-                result = dict.ToArray();
+                result = _videos.Keys.ToArray();
             }
             else
             {

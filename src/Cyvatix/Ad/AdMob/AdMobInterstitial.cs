@@ -80,7 +80,7 @@ namespace Cyvatix.Ad.AdMob
             _ad.OnAdFailedToLoad -= OnShowingFailed;
 
             Debug.LogWarningFormat("[Appnext]: Ошибка показа. Ошибка: {0}. Placement: {1} ", e.Message, _placement);
-            OnCallbcak(ShowResult.Fail);
+            OnCallback(ShowResult.Fail);
         }
 
         /// <summary>
@@ -92,14 +92,14 @@ namespace Cyvatix.Ad.AdMob
             _ad.OnAdFailedToLoad -= OnShowingFailed;
 
             Load();
-            OnCallbcak(ShowResult.Success);
+            OnCallback(ShowResult.Success);
         }
 
         /// <summary>
         /// The callback is cleared before invoking, so a Show called from inside it can store a new
         /// one.
         /// </summary>
-        private void OnCallbcak(ShowResult result)
+        private void OnCallback(ShowResult result)
         {
             Action<ShowResult> callback = _showCallback;
             _showCallback = null;

@@ -102,7 +102,7 @@ namespace Cyvatix.Ad.AdMob
             _ad.OnAdRewarded -= OnRewarded;
             Debug.LogWarningFormat("[AdMobVideo]: Ошибка показа. Ошибка: {0}. Placement: {1} ",
                 e.Message, _placement);
-            OnCallbcak(ShowResult.Fail);
+            OnCallback(ShowResult.Fail);
         }
 
         void OnShowed(object sender, EventArgs e)
@@ -113,10 +113,10 @@ namespace Cyvatix.Ad.AdMob
             // The next load starts before the callback runs, so an ad can be ready for the
             // following show.
             Load();
-            OnCallbcak(_isRewarded ? ShowResult.Success : ShowResult.Skip);
+            OnCallback(_isRewarded ? ShowResult.Success : ShowResult.Skip);
         }
 
-        void OnCallbcak(ShowResult result)
+        void OnCallback(ShowResult result)
         {
             // The callback is cleared before it is called, so a show started inside it keeps its
             // own callback.

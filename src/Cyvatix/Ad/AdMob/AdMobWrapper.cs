@@ -127,13 +127,11 @@ namespace Cyvatix.Ad.AdMob
         {
             foreach (var inter in _interstitials)
             {
-                AdMobInterstitial saveInterstitial = inter.Value;
-                saveInterstitial.Load();
+                inter.Value.Load();
             }
             foreach (var video in _videos)
             {
-                AdMobVideo saveVideo = video.Value;
-                saveVideo.Load();
+                video.Value.Load();
             }
         }
 

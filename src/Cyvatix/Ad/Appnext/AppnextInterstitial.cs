@@ -87,7 +87,7 @@ namespace Cyvatix.Ad.Appnext
             _ad.onAdErrorDelegate -= OnShowingError;
             Debug.LogWarningFormat("[Appnext]: Ошибка показа. Ошибка: {0}. Placement: {1} ",
                 error, _placement);
-            OnCallbcak(ShowResult.Fail);
+            OnCallback(ShowResult.Fail);
         }
 
         void OnShowed(appnext.Ad ad)
@@ -97,10 +97,10 @@ namespace Cyvatix.Ad.Appnext
             // The next load starts before the callback runs, so an ad can be ready for the next
             // show.
             Load();
-            OnCallbcak(ShowResult.Success);
+            OnCallback(ShowResult.Success);
         }
 
-        void OnCallbcak(ShowResult result)
+        void OnCallback(ShowResult result)
         {
             // The callback is cleared before it is invoked, so a show started from inside it keeps
             // its own callback.

@@ -19,11 +19,11 @@ namespace Cyvatix.Ad.Appnext
         /// </summary>
         public event Action<AdResult> OnInterstitialShowResult = (AdResult a) => { };
 
-        public AppnextWrapper(AppnextSettings settings, bool _withPreload)
+        public AppnextWrapper(AppnextSettings settings, bool withPreload)
         {
             Init(settings);
 
-            if (_withPreload)
+            if (withPreload)
                 Preload();
         }
 
@@ -60,8 +60,7 @@ namespace Cyvatix.Ad.Appnext
         {
             foreach (var inter in _interstitials)
             {
-                AppnextInterstitial saveInterstitial = inter.Value;
-                saveInterstitial.Load();
+                inter.Value.Load();
             }
         }
 

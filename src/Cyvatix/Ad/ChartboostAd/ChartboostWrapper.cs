@@ -26,7 +26,7 @@ namespace Cyvatix.Ad.ChartboostAd
 		private Dictionary<string, ChartboostVideo>        _videos;
 
 		private ChartboostSettings       _settings;
-		private Chartboost               _insctance;
+		private Chartboost               _instance;
 		private bool                     _isConnected;
 		private bool                     _isConnecting;
 		private bool                     _withPreload;
@@ -92,16 +92,16 @@ namespace Cyvatix.Ad.ChartboostAd
 				string    alias     = v.Alias;
 				string    strPoint  = v.Location;
 				CBLocation cbPoint   = ConvertLocation(strPoint);
-				ChartboostVideo intWrapper = FindVideoWrapper(cbPoint);
+				ChartboostVideo videoWrapper = FindVideoWrapper(cbPoint);
 
-				if (intWrapper == null)
+				if (videoWrapper == null)
 				{
-					intWrapper = new ChartboostVideo(cbPoint);
+					videoWrapper = new ChartboostVideo(cbPoint);
 				}
 
 				if (!_videos.ContainsKey(alias))
 				{
-					_videos.Add(alias, intWrapper);
+					_videos.Add(alias, videoWrapper);
 				}
 				else
 				{
@@ -130,9 +130,9 @@ namespace Cyvatix.Ad.ChartboostAd
 				Chartboost.didInitialize += OnConnect;
 
 				// Задает компонент обертки.
-				_insctance = Chartboost.CreateWithAppId(_settings.AppID, _settings.AppSignature);
+				_instance = Chartboost.CreateWithAppId(_settings.AppID, _settings.AppSignature);
 				// The timeout routine runs on the component returned by CreateWithAppId.
-				_insctance.StartCoroutine(ConnectRoutine());
+				_instance.StartCoroutine(ConnectRoutine());
 			}
 		}
 
@@ -188,16 +188,14 @@ namespace Cyvatix.Ad.ChartboostAd
 		private void Preload()
 		{
 			// Кэшируем всю рекламу.
-			foreach (KeyValuePair<string, ChratboostInterstitial> chratboostInterstitial in _interstitials)
+			foreach (KeyValuePair<string, ChratboostInterstitial> pair in _interstitials)
 			{
-				ChratboostInterstitial inter = chratboostInterstitial.Value;
-				inter.Load();
+				pair.Value.Load();
 			}
 
-			foreach (KeyValuePair<string, ChartboostVideo> chratboostVideo in _videos)
+			foreach (KeyValuePair<string, ChartboostVideo> pair in _videos)
 			{
-				ChartboostVideo video = chratboostVideo.Value;
-				video.Load();
+				pair.Value.Load();
 			}
 		}
 

@@ -92,7 +92,7 @@ namespace Cyvatix.Ad.ChartboostAd
 			{
 				Chartboost.didCloseInterstitial -= OnShowed;
 				Chartboost.didDismissInterstitial -= OnDissmiss;
-				this.OnCallbcak(ShowResult.Skip);
+				this.OnCallback(ShowResult.Skip);
 			}
 		}
 
@@ -107,7 +107,7 @@ namespace Cyvatix.Ad.ChartboostAd
 				Chartboost.didCloseInterstitial -= this.OnShowed;
 				Chartboost.didDismissInterstitial -= this.OnDissmiss;
 				Load();
-				this.OnCallbcak(ShowResult.Success);
+				this.OnCallback(ShowResult.Success);
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace Cyvatix.Ad.ChartboostAd
 		/// The callback is cleared before it is invoked, so a Show called from inside it sets a new
 		/// callback that is not wiped afterwards.
 		/// </summary>
-		private void OnCallbcak(ShowResult result)
+		private void OnCallback(ShowResult result)
 		{
 			var tempCallback   = this._showCallback;
 			this._showCallback = null;

@@ -32,16 +32,16 @@ namespace Cyvatix.Ad.UnityAd
 			{
 				string    alias     = v.Alias;
 				string    placement = v.ZoneId;
-				UnityAdsVideo intWrapper = FindVideoWrapper(placement);
+				UnityAdsVideo videoWrapper = FindVideoWrapper(placement);
 
-				if (intWrapper == null)
+				if (videoWrapper == null)
 				{
-					intWrapper = new UnityAdsVideo(placement);
+					videoWrapper = new UnityAdsVideo(placement);
 				}
 
 				if (!_videos.ContainsKey(alias))
 				{
-					_videos.Add(alias, intWrapper);
+					_videos.Add(alias, videoWrapper);
 				}
 				else
 				{
