@@ -76,34 +76,34 @@ namespace TimeManagerEngine {
 		private void UpdateCellTile(HexCell excludeNeighbour = null) {
             // Previous code, kept so neighbours are refreshed only when this tile's code really
             // changes.
-            int i = cellTileIndex;
-            int j = 0;
+            int previousTileIndex = cellTileIndex;
+            int tileIndex = 0;
 
             if(neighbourCells[HexCellNeighbour.kNeighbour_Up] != null && neighbourCells[HexCellNeighbour.kNeighbour_Up].CellType != CellType) {
-                j += HexCellTileIndex.kIndex_Up;
+                tileIndex += HexCellTileIndex.kIndex_Up;
             }
             if(neighbourCells[HexCellNeighbour.kNeighbour_RightUp] != null && neighbourCells[HexCellNeighbour.kNeighbour_RightUp].CellType != CellType) {
-                j += HexCellTileIndex.kIndex_RightUp;
+                tileIndex += HexCellTileIndex.kIndex_RightUp;
             }
             if(neighbourCells[HexCellNeighbour.kNeighbour_RightDown] != null && neighbourCells[HexCellNeighbour.kNeighbour_RightDown].CellType != CellType) {
-                j += HexCellTileIndex.kIndex_RightDown;
+                tileIndex += HexCellTileIndex.kIndex_RightDown;
             }
             if(neighbourCells[HexCellNeighbour.kNeighbour_Down] != null && neighbourCells[HexCellNeighbour.kNeighbour_Down].CellType != CellType) {
-                j += HexCellTileIndex.kIndex_Down;
+                tileIndex += HexCellTileIndex.kIndex_Down;
             }
             if(neighbourCells[HexCellNeighbour.kNeighbour_LeftDown] != null && neighbourCells[HexCellNeighbour.kNeighbour_LeftDown].CellType != CellType) {
-                j += HexCellTileIndex.kIndex_LeftDown;
+                tileIndex += HexCellTileIndex.kIndex_LeftDown;
             }
             if(neighbourCells[HexCellNeighbour.kNeighbour_LeftUp] != null && neighbourCells[HexCellNeighbour.kNeighbour_LeftUp].CellType != CellType) {
-                j += HexCellTileIndex.kIndex_LeftUp;
+                tileIndex += HexCellTileIndex.kIndex_LeftUp;
             }
 
-            cellTileIndex = j;
+            cellTileIndex = tileIndex;
             SetCellTile();
 
             // Spreads to neighbours only on change, and excludeNeighbour skips the caller, so
             // updates stop once no code changes.
-            if(j != i) {
+            if(tileIndex != previousTileIndex) {
                 foreach(HexCell neighbourCell in neighbourCells) {
                     if(neighbourCell != null && neighbourCell != excludeNeighbour) {
                         neighbourCell.UpdateCellTile(this);
@@ -138,16 +138,15 @@ namespace TimeManagerEngine {
 		private void SetCellTileSprite(string spriteName) {
 			if(!string.IsNullOrEmpty(spriteName)) {
                 spriteTile.GetComponent<Renderer>().enabled = true;
-                int dulpIdx = -1;
+                int duplicateId = -1;
                 int id = spriteTile.Collection.GetSpriteIdByName(spriteName);
                 // When a neighbour already shows the same sprite, the "_2" variant is used if the
                 // collection has one, so adjacent identical tiles differ.
                 if(neighbourCells.Any(a => a!= null && a.spriteTile != null && a.spriteTile.spriteId == id)){
-                    string str2 = spriteName + "_2";
-                    dulpIdx = spriteTile.Collection.GetSpriteIdByName(str2);
+                    duplicateId = spriteTile.Collection.GetSpriteIdByName(spriteName + "_2");
                 }
-                if(dulpIdx != -1){
-                    spriteTile.SetSprite(dulpIdx);
+                if(duplicateId != -1){
+                    spriteTile.SetSprite(duplicateId);
                 }else{
                     spriteTile.SetSprite(spriteName);
                 }

@@ -71,7 +71,7 @@ namespace TimeManagerEngine {
                 for(j = 0; j < columnsCount; j++) {
                     vec = i * rowsOffset + j * columnsOffset;
                     vec.z = 900f;
-                    HexCell tile = Instantiate(cellPrefab) as HexCell;
+                    HexCell tile = Instantiate(cellPrefab);
                     tile.transform.parent = this.gameObject.transform;
                     tile.transform.position = vec;
                     tile.row = i;
@@ -121,7 +121,7 @@ namespace TimeManagerEngine {
                 for(i = 0; i < rowsCount; i++) {
                     for(j = 0; j < columnsCount; j++) {
                         if(cells[i][j] != null) {
-                            cells[i][j].CellType = 0;
+                            cells[i][j].CellType = HexCellType.kCell_Grass;
                             cells[i][j].CellTileIndex = 0;
                         }
                     }
@@ -144,7 +144,7 @@ namespace TimeManagerEngine {
                 // 2*(18,78) + (76,24) = (112,180).
                 vec = cell.index_i * rowsOffset + cell.index_j * columnsOffset;
                 vec.z = 900f;
-                HexCell tile = Instantiate(cellPrefab) as HexCell;
+                HexCell tile = Instantiate(cellPrefab);
                 tile.transform.parent = this.gameObject.transform;
                 tile.transform.position = vec;
                 tile.row = cell.index_i;

@@ -61,7 +61,6 @@ namespace TimeManagerEngine
             }
             // выводим список
 			int index = 0;
-			index = 0;
             // Ids must not outnumber the slots (six, matching the limit in UpdateButtons), or
             // indexing fails; the else branch is never reached.
             foreach(string id in Player.Instance.Ids)

@@ -299,7 +299,7 @@ namespace TimeManagerEngine
             }
             
             // A zero scale axis yields a factor of 0 instead of dividing by zero.
-            var scaleFactor = (Vector2)new Vector3(Mathf.Approximately(scale.x, 0.0f) ? 0 : newBoundsSize.x / scale.x, Mathf.Approximately(scale.y, 0.0f) ? 0 : newBoundsSize.y / scale.y);
+            var scaleFactor = new Vector2(Mathf.Approximately(scale.x, 0.0f) ? 0 : newBoundsSize.x / scale.x, Mathf.Approximately(scale.y, 0.0f) ? 0 : newBoundsSize.y / scale.y);
 
             var newBoundsCenter = new Vector3(boundsCenter.x * scaleFactor.x, boundsCenter.y * scaleFactor.y);
             var newTransformPosition = dMin + boundsCenter - newBoundsCenter;
