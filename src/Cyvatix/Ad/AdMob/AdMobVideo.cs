@@ -120,9 +120,9 @@ namespace Cyvatix.Ad.AdMob
         {
             // The callback is cleared before it is called, so a show started inside it keeps its
             // own callback.
-            var temp = this._showCallback;
+            var callback = this._showCallback;
             this._showCallback = null;
-            temp(result);
+            callback(result);
         }
 
     }

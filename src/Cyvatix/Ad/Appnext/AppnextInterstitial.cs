@@ -104,9 +104,9 @@ namespace Cyvatix.Ad.Appnext
         {
             // The callback is cleared before it is invoked, so a show started from inside it keeps
             // its own callback.
-            var temp = this._showCallback;
+            var callback = this._showCallback;
             this._showCallback = null;
-            temp(result);
+            callback(result);
         }
     }
 }

@@ -117,9 +117,9 @@ namespace Cyvatix.Ad.ChartboostAd
 		/// </summary>
 		private void OnCallback(ShowResult result)
 		{
-			var tempCallback   = this._showCallback;
+			var callback       = this._showCallback;
 			this._showCallback = null;
-			tempCallback(result);
+			callback(result);
 		}
 	}
 }

@@ -69,9 +69,9 @@ namespace Cyvatix.Ad.UnityAd
 		/// </summary>
 		private void OnCallback(ShowResult result)
 		{
-			var tempCallback   = this._showCallback;
+			var callback       = this._showCallback;
 			this._showCallback = null;
-			tempCallback(result);
+			callback(result);
 		}
 	}
 }
